@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Reflection;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 namespace Utils
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Reflection;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 namespace Utils
 {
