@@ -24,9 +24,8 @@ namespace Actors {
 		}
 
 		public override void SetPhase(float p) {
-			// Turns a phase fraction into radians (1 becomes 2π), yet it is added to an angle
-			// given to Euler, which uses degrees.
-			this.phase = p * (float)(Mathf.PI * 2);
+			// Turns a phase fraction into degrees (1 becomes a full turn), as Euler reads them.
+			this.phase = p * 360;
 		}
 
 		void Update() {

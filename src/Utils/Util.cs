@@ -55,9 +55,6 @@ namespace Utils
         /// <param name="u">U.</param>
         public static float Decay(float begin, float half, float u)
         {
-            // Reaches half the start value at u = 2 * half: begin 10, half 1, u 2 gives 10*2/4 =
-            // 5.
-            half *= 2;
             return begin * half / (u + half);
         }
 
