@@ -101,7 +101,7 @@ namespace UnityEngine {
 			for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					bool engine = t.Assembly == typeof(Object).Assembly;
-					if ((!engine && !f.IsPublic) || (f.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(f.FieldType))
+					if ((!engine && !f.IsPublic) || f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType))
 						continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}
