@@ -95,6 +95,22 @@ public class PathTests {
 	}
 
 	[Fact]
+	public void FollowerWithSpeedWaitsAtTheMiddleDots() {
+		PathFollower pf = Follower();
+		int pauseEnds = 0;
+		pf.onPauseEnd += () => pauseEnds++;
+		pf.speed = 1000;
+		pf.midPause = .25f;
+		Step(2);
+		Assert.Same(path.dotList[1], pf.currentDot);
+		Step(3);
+		Assert.Equal(1, pauseEnds);
+		Assert.Equal(0, pf.dist);
+		Step(1);
+		Assert.Equal(100, pf.dist, 3);
+	}
+
+	[Fact]
 	public void FollowerGoesRoundAClosedPath() {
 		path.Close();
 		PathFollower pf = Follower();
