@@ -133,6 +133,16 @@ public class GameTests : IDisposable {
 	}
 
 	[Fact]
+	public void EnemyBlockLeavesItsTrailBehindWhenItTurnsBack() {
+		EnemyPath enemy = Level.GetComponentsInChildren<EnemyPath>(true)[0];
+		Game.Activate(enemy.gameObject);
+		TrailRenderer trail = enemy.blocks[0].tr;
+		Step(240);
+		Assert.NotSame(trail, enemy.blocks[0].tr);
+		Assert.True(trail == null);
+	}
+
+	[Fact]
 	public void BallsPastTheEndBecomeCoinsAndTheLastOneWins() {
 		RemoveEnemies();
 		DragUntil(() => Screens.winLevel.gameObject.activeSelf, 2000);

@@ -69,6 +69,7 @@ namespace Actors {
 		public PathFollower AddPath(PathMgr pathMgr) {
 			pf = gameObject.AddComponent<PathFollower>();
 			pf.onPauseEnd += onPathFollowPauseEnd;
+			pf.onPathEnd += ReverseTrail;
 			pf.Follow(pathMgr, 0);
 			return pf;
 		}
