@@ -128,9 +128,7 @@ namespace UnityEngine {
 	}
 
 	public class Component : Object {
-		[NonSerialized] internal GameObject _gameObject;
-
-		public GameObject gameObject { get { return _gameObject; } internal set { _gameObject = value; } }
+		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }

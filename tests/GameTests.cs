@@ -207,7 +207,7 @@ public class GameTests : IDisposable {
 		a.SetPhase(0);
 		b.SetPhase(.5f);
 		Step(2);
-		Vector3 ua = a.transform.rotation * Vector3.up, ub = b.transform.rotation * Vector3.up;
+		Vector3 ua = a.transform.rotation * new Vector3(0, 1), ub = b.transform.rotation * new Vector3(0, 1);
 		Assert.Equal(-1, ua.x * ub.x + ua.y * ub.y, 3);
 	}
 
