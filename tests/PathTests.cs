@@ -6,6 +6,7 @@ using Xunit;
 public class PathTests {
 	PathMgr path;
 	List<float> ends = new List<float>();
+	int pauseEnds;
 
 	/// <summary>Dots fed one by one, as GameMgr feeds them: segments of 200, 200 and 250.</summary>
 	public PathTests() {
@@ -26,6 +27,7 @@ public class PathTests {
 		pf.PutAtDot(path.dotList[0], 0);
 		pf.radius = radius;
 		pf.onPathEnd += ends.Add;
+		pf.onPauseEnd += () => pauseEnds++;
 		return pf;
 	}
 
@@ -77,8 +79,6 @@ public class PathTests {
 	[Fact]
 	public void FollowerWithSpeedWaitsAtTheEndThenComesBack() {
 		PathFollower pf = Follower();
-		int pauseEnds = 0;
-		pf.onPauseEnd += () => pauseEnds++;
 		pf.speed = 1000;
 		pf.reverse = true;
 		pf.endPause = .95f;
@@ -97,8 +97,6 @@ public class PathTests {
 	[Fact]
 	public void FollowerWithSpeedWaitsAtTheMiddleDots() {
 		PathFollower pf = Follower();
-		int pauseEnds = 0;
-		pf.onPauseEnd += () => pauseEnds++;
 		pf.speed = 1000;
 		pf.midPause = .25f;
 		Step(2);
