@@ -19,8 +19,9 @@ public class LevelEnemyDef {
 	/// </summary>
 	public void ForEach(Action<string, int, int> fun) {
 		for (int i = 0; i < kinds.Count; i++) {
-			if (Count(i) > 0) {
-				fun(kinds[i].id, kinds[i].variant, Count(i));
+			int count = Count(i);
+			if (count > 0) {
+				fun(kinds[i].id, kinds[i].variant, count);
 			}
 		}
 	}

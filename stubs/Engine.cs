@@ -61,10 +61,11 @@ namespace UnityEngine {
 				if (c.gameObject.activeInHierarchy && !c.destroyed)
 					c.Tick();
 			Call(all, "LateUpdate");
-			if (Camera.main != null)
+			Camera cam = Camera.main;
+			if (cam != null)
 				foreach (Component c in all)
 					if (c is Canvas)
-						c.transform.position = new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y, 0);
+						c.transform.position = new Vector3(cam.transform.position.x, cam.transform.position.y, 0);
 			Call(all, "OnGUI");
 			EndOfFrame();
 		}
