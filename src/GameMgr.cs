@@ -75,10 +75,13 @@ public class LevelBuilder{
 								LockAtEnd(j, 1, type);
 								LockAtEnd(j, -1, type);
 							}
-							// Neighbours are also checked because filling a neighbour could join
-							// two runs into one longer than max.
-							checkPotentialChain(j-1, max, type);
-							checkPotentialChain(j+1, max, type);
+							// The first empty segment at each end of the run is also checked because
+							// filling it could join two runs into one longer than max.
+							int before = j - 1, after = j + 1;
+							while (before >= 0 && segments[before].GetData(type) != null) before--;
+							while (after < segments.Count && segments[after].GetData(type) != null) after++;
+							checkPotentialChain(before, max, type);
+							checkPotentialChain(after, max, type);
 						}
 						break;
 					}else{

@@ -26,17 +26,19 @@ public class LevelTests {
 
 	[Fact]
 	public void RunLimitKeepsRunsShortAndLocksWhatWouldLengthenThem() {
-		for (int round = 0; round < 20; round++) {
+		// max 3 also lets a placement lengthen a run whose far end borders another run.
+		for (int round = 0; round < 40; round++) {
+			int max = 2 + round % 2;
 			LevelBuilder lb = Builder(30);
-			lb.Distribute(GameMgr.TYPE_ENEMY, new GObjectDef(null, 1, "path"), 26, 2);
+			lb.Distribute(GameMgr.TYPE_ENEMY, new GObjectDef(null, 1, "path"), 26, max);
 			List<DotLevelData> s = lb.segments;
 			for (int j = 0; j < s.Count; j++) {
 				int left = 0, right = 0;
 				while (j - left - 1 >= 0 && s[j - left - 1].GetData(GameMgr.TYPE_ENEMY) != null) left++;
 				while (j + right + 1 < s.Count && s[j + right + 1].GetData(GameMgr.TYPE_ENEMY) != null) right++;
 				if (s[j].GetData(GameMgr.TYPE_ENEMY) != null) {
-					Assert.True(left + 1 + right <= 2);
-				} else if (left + 1 + right > 2) {
+					Assert.True(left + 1 + right <= max);
+				} else if (left + 1 + right > max) {
 					Assert.True(s[j].GetLocked(GameMgr.TYPE_ENEMY));
 				}
 			}
