@@ -77,6 +77,15 @@ public class PathTests {
 	}
 
 	[Fact]
+	public void DotsAreRenderedOnceWhateverTheFollowers() {
+		int rendered = 0;
+		path.onRender += d => rendered++;
+		Follower().Follow(path, 0);
+		Follower().Follow(path, 2);
+		Assert.Equal(4, rendered);
+	}
+
+	[Fact]
 	public void FollowerWithSpeedWaitsAtTheEndThenComesBack() {
 		PathFollower pf = Follower();
 		pf.speed = 1000;

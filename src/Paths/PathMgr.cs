@@ -41,6 +41,7 @@ namespace Paths {
 			if (!rendered && onRender != null) {
 				foreach (var dot in dotList)
 					onRender (dot);
+				rendered = true;
 			}
 		}
 		public PathDot Current() {
