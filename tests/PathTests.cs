@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Paths;
+using Utils;
 using Xunit;
 
 public class PathTests {
@@ -126,5 +127,22 @@ public class PathTests {
 		Assert.Same(path.dotList[1], pf.currentDot);
 		Assert.Equal(1500 - 650 - Mathf.Sqrt(150 * 150 + 600 * 600) - 200, pf.dist, 2);
 		Assert.Empty(ends);
+	}
+
+	[Fact]
+	public void Follower2DFollowsANewTargetAfterReachingTheFirst() {
+		Follower2D f = new GameObject("f2d").AddComponent<Follower2D>();
+		f.Setup(0, 0, .1f);
+		int reached = 0;
+		f.onTargetReached = () => reached++;
+		f.Follow(new VectorRef(new Vector3(100, 0)), 1);
+		Step(20);
+		Assert.Equal(1, reached);
+		float y = f.transform.position.y;
+		f.Follow(new VectorRef(f.transform.position + new Vector3(0, 100)), 1);
+		Step(1);
+		Assert.Equal(5, f.transform.position.y - y, 3);
+		Step(20);
+		Assert.Equal(2, reached);
 	}
 }

@@ -37,6 +37,9 @@ namespace Utils
             this.target = target;
             this.distMin = distMin;
             distMax = (target.value - transform.position).magnitude;
+            // A new target restarts a follower stopped on the last one, with a fresh spring.
+            followSpring = 0;
+            this.enabled = true;
         }
 
         // Update is called once per frame
