@@ -69,7 +69,7 @@ namespace Utils
 					str += field.Name + ":" + value.ToString () + ",";
 				}
 			}
-            Trace(str + "}");
+            Debug.Log(MethodName() + str + "}");
         }
         protected string MethodName(string color = "blue")
         {
