@@ -77,11 +77,8 @@ public class LevelBuilder{
 							}
 							// The first empty segment at each end of the run is also checked because
 							// filling it could join two runs into one longer than max.
-							int before = j - 1, after = j + 1;
-							while (before >= 0 && segments[before].GetData(type) != null) before--;
-							while (after < segments.Count && segments[after].GetData(type) != null) after++;
-							checkPotentialChain(before, max, type);
-							checkPotentialChain(after, max, type);
+							checkPotentialChain(j, -1, max, type);
+							checkPotentialChain(j, 1, max, type);
 						}
 						break;
 					}else{
@@ -139,13 +136,17 @@ public class LevelBuilder{
 	}
 
 	/// <summary>
-	/// Locks an empty neighbour if filling it would bridge runs into more than max, e.g. max 3 with
-	/// runs of 2 on both sides gives 5.
+	/// Walks from origin in direction inc (+1 or -1) to the first empty segment and locks it if
+	/// filling it would bridge runs into more than max, e.g. max 3 with runs of 2 on both sides
+	/// gives 5.
 	/// </summary>
-	private void checkPotentialChain(int j, int max, int type){
+	private void checkPotentialChain(int origin, int inc, int max, int type){
+		int j = origin + inc;
+		while (j >= 0 && j < segments.Count && segments[j].GetData(type) != null)
+			j += inc;
 		if (j < 0 || j >= segments.Count)
 			return;
-		if (segments [j].GetLocked (type) || segments[j].GetData(type) != null)
+		if (segments [j].GetLocked (type))
 			return;
 		if (ComputeConsecutives (j, type) > max) {
 			segments [j].SetLocked (type);
