@@ -16,8 +16,7 @@ namespace Actors {
 
 		public override void Init() {
 			base.Init();
-			// Type 1 marks enemies.
-			type = 1;
+			type = GameMgr.TYPE_ENEMY;
 			
 			blocks = new List<EnemyBlock>(gameObject.GetComponentsInChildren<EnemyBlock>());
 			foreach (EnemyBlock block in blocks) {
