@@ -263,7 +263,7 @@ public class GameMgr : Monob {
 	private void Start(){
 		screenMgr = ScreenMgr.instance;
 
-		screenMgr.inGame.levelCounter.SetValue ((session.level));
+		screenMgr.inGame.levelCounter.SetValue (session.level);
 		screenMgr.inGame.coinCounter.SetValue (session.coins);
 		screenMgr.inGame.lvlProgress.Setup (session.level);
 		screenMgr.Show (screenMgr.inGame, true);
@@ -274,7 +274,7 @@ public class GameMgr : Monob {
 	}
 
 	private void CreateRaceLine(PathDot dot, Color c, float offsetMult = 0){
-		GameObject go = Instantiate (endLinePrefab, levelContainer.transform) as GameObject;
+		GameObject go = Instantiate (endLinePrefab, levelContainer.transform);
 		go.transform.position = dot.transform.position;
 		Util.SetColor (go, c);
 		if (offsetMult != 0)
@@ -310,7 +310,7 @@ public class GameMgr : Monob {
 		int lastDirection=0, direction;
 		// Vertical step of a diagonal segment so its length stays trackLength; with angle 90 this
 		// is zero.
-		float polarLength = Mathf.Sqrt (trackLength * trackLength + -trackWidth * trackWidth);
+		float polarLength = Mathf.Sqrt (trackLength * trackLength - trackWidth * trackWidth);
 		// Builds tiles plus the empty begin and end dots, matching what LevelBuilder later skips.
 		for (int i = 0; i <= levelDef.tiles + EMPTY_BEGIN + EMPTY_END - 1; i++){
 			PathDot d = PathDot.Create(levelContainer);

@@ -35,7 +35,7 @@ public class TutoAnim : Monob {
 			return;
 		// Once the object climbs above half the random radius from its start, the hint fades out
 		// over half a second and removes itself.
-		if ((obj.transform.position.y > pos1.y + randomRadius*0.5f)) {
+		if (obj.transform.position.y > pos1.y + randomRadius*0.5f) {
 			anim.Stop ();
 			iTween.FadeTo (this.gameObject, iTween.Hash ("alpha", 0f, "time", .5f, "oncomplete", "DestroySelf"));
 			stopAnim = true;
