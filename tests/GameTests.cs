@@ -154,6 +154,7 @@ public class GameTests : IDisposable {
 		Step(2);
 		Assert.Equal("2", Screens.inGame.levelCounter.field.text);
 		Assert.Equal(25, TrackDots().Count);
+		// Setting the path drops the values held, so the session below reads them back from the file.
 		PlayerPrefs.path = PlayerPrefs.path;
 		SessionData saved = new SessionData(0, Game.enemies, true);
 		Assert.Equal(2, saved.level);
